@@ -87,14 +87,14 @@ namespace ObleRio.ServerXidmetiQurasdirici
         }
 
         /// <summary>
-        /// Builds the whole script from the fields. The version goes into both the ragent.exe path
-        /// and the service name. For example, "8.3.27.1486" gives C:\Program
-        /// Files\1cv8\8.3.27.1486\bin\ragent.exe. The _svcName field is never read here.
+        /// Builds the whole script from the fields. The version goes into the ragent.exe path. For
+        /// example, "8.3.27.1486" gives C:\Program Files\1cv8\8.3.27.1486\bin\ragent.exe. Every sc
+        /// line names the service that the _svcName field holds.
         /// </summary>
         void Build()
         {
             string ragent = "C:\\Program Files\\1cv8\\" + _ver.Text.Trim() + "\\bin\\ragent.exe";
-            string svc = "\"1C:Enterprise 8.3 Server Agent " + _ver.Text.Trim() + "\"";
+            string svc = "\"" + _svcName.Text.Trim() + "\"";
             // binPath cməti: "…ragent.exe" -srvc -agent -regport 1541 -port 1540 -range 1560:1591 -d "D:\1C\srvinfo"
             string bin = "\"\\\"" + ragent + "\\\" -srvc -agent -regport " + _regPort.Text.Trim() + " -port " + _port.Text.Trim() + " -range " + _range.Text.Trim() + " -d \\\"" + _data.Text.Trim() + "\\\"\"";
 
@@ -112,9 +112,8 @@ namespace ObleRio.ServerXidmetiQurasdirici
             sb.AppendLine("rem 2) Xidməti yaradın:");
             // sc expects a space after "binPath=", "start=" and the other "key=" tokens. Removing
             // that space makes sc reject the argument.
-            sb.AppendLine("sc create " + svc + " binPath= " + bin + " start= auto");
-            // This line starts on a new line of the batch text, so cmd runs it as a separate
-            // command rather than as part of sc create.
+            // The closing "^" carries sc create on to the next line, so obj= and password= belong to it.
+            sb.AppendLine("sc create " + svc + " binPath= " + bin + " start= auto ^");
             sb.AppendLine("    obj= \"" + _user.Text.Trim() + "\" password= \"<PAROL>\"");
             sb.AppendLine();
             sb.AppendLine("rem 3) Təsvir və bərpa siyasəti:");
@@ -144,10 +143,10 @@ namespace ObleRio.ServerXidmetiQurasdirici
         }
 
         /// <summary>
-        /// An empty field passes this check, because All() on an empty sequence returns true. The
-        /// range field is not checked at all.
+        /// The agent and registry ports must be non-empty and all digits. The range field is not
+        /// checked at all.
         /// </summary>
-        bool ParsePortsOk() => _port.Text.Trim().All(char.IsDigit) && _regPort.Text.Trim().All(char.IsDigit);
+        bool ParsePortsOk() => new[] { _port.Text.Trim(), _regPort.Text.Trim() }.All(p => p.Length > 0 && p.All(char.IsDigit));
 
         /// <summary>
         /// Used by the screenshot mode in KyForm: it loads the sample values and rebuilds the
