@@ -54,7 +54,7 @@ namespace ObleRio.ServerXidmetiQurasdirici
             // Build runs again on every click, so the output always reflects the current field
             // values.
             btns.Controls.Add(Ky.Btn("⚙  Əmr yarat (göstər)", true, (_, __) => Build()));
-            btns.Controls.Add(Ky.Btn("Nümunə", false, (_, __) => { Demo(); Build(); }));
+            btns.Controls.Add(Ky.Btn("Nümunə", false, (_, __) => { Demo(); Build(); Status = "Nümunə parametrlər yükləndi."; }));
             // Clipboard.SetText throws on an empty string, so copying is skipped while the output
             // is empty.
             btns.Controls.Add(Ky.Btn("Mətni kopyala", false, (_, __) => { if (_out.TextLength > 0) { Clipboard.SetText(_out.Text); Status = "Əmrlər panoya kopyalandı."; } }));
@@ -83,7 +83,6 @@ namespace ObleRio.ServerXidmetiQurasdirici
             _regPort.Text = "1541";
             _user.Text = "DOMAIN\\USR1CV8";
             _data.Text = "D:\\1C\\srvinfo";
-            Status = "Nümunə parametrlər yükləndi.";
         }
 
         /// <summary>
