@@ -21,8 +21,8 @@ public class MainFormTests
     /// <summary>The field that follows its label in the parameter grid.</summary>
     static TextBox Field(Form f, string label)
     {
-        var grid = All(f).OfType<TableLayoutPanel>().First(g => g.Controls.Cast<Control>().Any(c => c.Text == label));
-        return (TextBox)grid.Controls[grid.Controls.Cast<Control>().First(c => c.Text == label).TabIndex + 1];
+        var lbl = All(f).OfType<Label>().Single(c => c.Text == label);
+        return (TextBox)lbl.Parent.Controls[lbl.Parent.Controls.GetChildIndex(lbl) + 1];
     }
     static MainForm Shown() { var f = new MainForm(); f.Show(); return f; }
 
