@@ -40,7 +40,7 @@ namespace ObleRio
             var sep = new Panel { Size = new Size(640, 3), Margin = new Padding(0, 14, 0, 10) };
             // The same 62/38 red/yellow split as the main window stripe. The yellow rectangle is
             // drawn wider than needed and is clipped at the panel edge.
-            sep.Paint += (_, e) => { e.Graphics.FillRectangle(new SolidBrush(Ky.Red), 0, 0, sep.Width * 62 / 100, 3); e.Graphics.FillRectangle(new SolidBrush(Ky.Yellow), sep.Width * 62 / 100, 0, sep.Width, 3); };
+            sep.Paint += (_, e) => { using (var r = new SolidBrush(Ky.Red)) using (var y = new SolidBrush(Ky.Yellow)) { e.Graphics.FillRectangle(r, 0, 0, sep.Width * 62 / 100, 3); e.Graphics.FillRectangle(y, sep.Width * 62 / 100, 0, sep.Width, 3); } };
             grid.Controls.Add(sep);
 
             grid.Controls.Add(L("ObleRio – 1C proqramlaşdırma və təhsil mərkəzi", Ky.UiBold, Ky.Red, 640, new Padding(0, 0, 0, 6)));
