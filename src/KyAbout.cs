@@ -27,11 +27,11 @@ namespace ObleRio
             var pic = new PictureBox { Image = Ky.Logo, SizeMode = PictureBoxSizeMode.Zoom, Size = new Size(200, 200), Margin = new Padding(0, 0, 16, 0) };
             // The text column is 424 wide. Plus the 200 logo and its 16 margin, that gives the 640
             // used for the rows below.
-            int W = 424;
+            int textWidth = 424;
             var txt = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false, Margin = new Padding(0) };
-            txt.Controls.Add(L(app, Ky.TitleFont, Ky.Dark, W, new Padding(0, 4, 0, 2)));
-            txt.Controls.Add(L("Versiya " + Ky.Version + " · pulsuz tətbiq", Ky.SubFont, Ky.Gray, W, new Padding(2, 0, 0, 10)));
-            txt.Controls.Add(L(aboutApp, Ky.UiFont, Ky.Dark, W, new Padding(2, 0, 0, 0)));
+            txt.Controls.Add(WrapLabel(app, Ky.TitleFont, Ky.Dark, textWidth, new Padding(0, 4, 0, 2)));
+            txt.Controls.Add(WrapLabel("Versiya " + Ky.Version + " · pulsuz tətbiq", Ky.SubFont, Ky.Gray, textWidth, new Padding(2, 0, 0, 10)));
+            txt.Controls.Add(WrapLabel(aboutApp, Ky.UiFont, Ky.Dark, textWidth, new Padding(2, 0, 0, 0)));
             top.Controls.Add(pic, 0, 0);
             top.Controls.Add(txt, 1, 0);
             grid.Controls.Add(top);
@@ -43,10 +43,10 @@ namespace ObleRio
             sep.Paint += (_, e) => { using (var r = new SolidBrush(Ky.Red)) using (var y = new SolidBrush(Ky.Yellow)) { e.Graphics.FillRectangle(r, 0, 0, sep.Width * 62 / 100, 3); e.Graphics.FillRectangle(y, sep.Width * 62 / 100, 0, sep.Width, 3); } };
             grid.Controls.Add(sep);
 
-            grid.Controls.Add(L("ObleRio – 1C proqramlaşdırma və təhsil mərkəzi", Ky.UiBold, Ky.Red, 640, new Padding(0, 0, 0, 6)));
-            grid.Controls.Add(L("ObleRio Bakıda fəaliyyət göstərən komandadır: 1C proqramlaşdırma, sistem inteqrasiyası, n8n əsaslı biznes avtomatlaşdırması və 1C təlimləri (fərdi və korporativ kurslar) üzrə xidmət göstərir.", Ky.UiFont, Ky.Dark, 640, new Padding(0, 0, 0, 8)));
-            grid.Controls.Add(L("oblerio.example saytında pulsuz 1C emalları, onlayn alətlər (əmək haqqı, kredit, ƏDV kalkulyatorları, QR Studio), 1C xətaları kataloqu, kurs proqramı və məqalələr var. Bu tətbiq ObleRio tərəfindən pulsuz paylanır.", Ky.UiFont, Ky.Dark, 640, new Padding(0, 0, 0, 8)));
-            grid.Controls.Add(L("Sayt: oblerio.example   ·   Telefon: +000 00 000 00 00", Ky.UiFont, Ky.Gray, 640, new Padding(0, 0, 0, 12)));
+            grid.Controls.Add(WrapLabel("ObleRio – 1C proqramlaşdırma və təhsil mərkəzi", Ky.UiBold, Ky.Red, 640, new Padding(0, 0, 0, 6)));
+            grid.Controls.Add(WrapLabel("ObleRio Bakıda fəaliyyət göstərən komandadır: 1C proqramlaşdırma, sistem inteqrasiyası, n8n əsaslı biznes avtomatlaşdırması və 1C təlimləri (fərdi və korporativ kurslar) üzrə xidmət göstərir.", Ky.UiFont, Ky.Dark, 640, new Padding(0, 0, 0, 8)));
+            grid.Controls.Add(WrapLabel("oblerio.example saytında pulsuz 1C emalları, onlayn alətlər (əmək haqqı, kredit, ƏDV kalkulyatorları, QR Studio), 1C xətaları kataloqu, kurs proqramı və məqalələr var. Bu tətbiq ObleRio tərəfindən pulsuz paylanır.", Ky.UiFont, Ky.Dark, 640, new Padding(0, 0, 0, 8)));
+            grid.Controls.Add(WrapLabel("Sayt: oblerio.example   ·   Telefon: +000 00 000 00 00", Ky.UiFont, Ky.Gray, 640, new Padding(0, 0, 0, 12)));
 
             var btns = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft, Size = new Size(640, 40), Margin = new Padding(0) };
             var close = Ky.Btn("Bağla", false, (_, __) => Close());
@@ -64,7 +64,7 @@ namespace ObleRio
         /// An AutoSize label with MaximumSize height 0: the width is capped, so long text wraps and
         /// the height grows to fit.
         /// </summary>
-        static Label L(string text, Font font, Color color, int width, Padding margin)
+        static Label WrapLabel(string text, Font font, Color color, int width, Padding margin)
         {
             return new Label { Text = text, Font = font, ForeColor = color, AutoSize = true, MaximumSize = new Size(width, 0), Margin = margin };
         }
